@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class MainMenu : MonoBehaviour
+{
+
+    public void LoadLevel1()
+    {
+    }
+
+    public void LoadLevel2()
+    {
+    }
+
+    public void LoadLevel3()
+    {
+    }
+
+    public void QuitGame()
+    {
+        Application.Quit();
+    }
+}
