@@ -93,7 +93,7 @@ public class FollowCam : MonoBehaviour
                 StartCoroutine(PreviewRightside());
             }
         }
-        else if (Input.GetKeyUp(KeyCode.Q) && isRotating)
+        else if (Input.GetKeyUp(KeyCode.Q) && (isRotating || isRotated))
         {
             StopAllCoroutines();
             playerController.LockPlayer(false);
@@ -118,7 +118,7 @@ public class FollowCam : MonoBehaviour
                 StartCoroutine(PreviewLeftside());
             }
         }
-        else if (Input.GetKeyUp(KeyCode.E) && isRotating)
+        else if (Input.GetKeyUp(KeyCode.E) && (isRotating || isRotated))
         {
             StopAllCoroutines();
             playerController.LockPlayer(false);
