@@ -59,11 +59,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
 
-        public override string name
-        {
-            get { return gameObject.name; }
-            set { gameObject.name = value; }
-        }
+        public override string name => gameObject.name;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
