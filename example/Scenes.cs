@@ -33,11 +33,11 @@ public static class Scenes
         return made;
     }
 
-    static T Solid<T>(GameObject made, Color color, bool trigger = false) where T : Component, new()
+    static GameObject Solid(GameObject made, Color color, bool trigger = false)
     {
         made.AddComponent<BoxCollider>().isTrigger = trigger;
         made.AddComponent<Renderer>().material.SetColor("_Color1", color);
-        return made.AddComponent<T>();
+        return made;
     }
 
     static void Menu()
@@ -93,11 +93,9 @@ public static class Scenes
         {
             for (int door = 1; door <= 3; door++)
             {
-                GameObject made = Make("Door" + door, new Vector3(3 * door, 1, -7), new Vector3(1, 2, 1), "Door");
-                made.AddComponent<BoxCollider>().isTrigger = true;
-                Renderer renderer = made.AddComponent<Renderer>();
-                renderer.materials = new[] { new Material(), new Material(), new Material(), new Material() };
-                renderer.materials[3].SetColor("_Color1", Color.white);
+                GameObject made = Solid(Make("Door" + door, new Vector3(3 * door, 1, -7), new Vector3(1, 2, 1), "Door"), Color.white, true);
+                Renderer renderer = made.GetComponent<Renderer>();
+                renderer.materials = new[] { new Material(), new Material(), new Material(), renderer.material };
                 made.AddComponent<AudioSource>();
                 made.AddComponent<Door>();
             }
@@ -123,7 +121,7 @@ public static class Scenes
 
         GameObject key = Make("Key", new Vector3(4, 3.5f, -7), Vector3.one, "Key");
         key.AddComponent<AudioSource>();
-        Solid<Key>(key, Color.yellow, true);
+        Solid(key, Color.yellow, true).AddComponent<Key>();
 
         LevelFinish levelFinish = Make("LevelFinish", new Vector3(0, 8, 7), Vector3.one).AddComponent<LevelFinish>();
         levelFinish.gameObject.AddComponent<SpriteRenderer>();
@@ -134,15 +132,13 @@ public static class Scenes
 
     static void Wall(string name, Vector3 position, Vector3 scale, Color color)
     {
-        GameObject wall = Make(name, position, scale);
-        wall.layer = backgroundLayer;
-        wall.AddComponent<BoxCollider>();
-        wall.AddComponent<Renderer>().material.SetColor("_Color1", color);
+        Solid(Make(name, position, scale), color).layer = backgroundLayer;
     }
 
     static GameObject Platform(string name, Vector3 position, Vector3 scale, Color color, Transform group)
     {
-        GameObject platform = Make(name, position, scale, "Obstacle", group);
-        return Solid<Obstacle>(platform, color).gameObject;
+        GameObject platform = Solid(Make(name, position, scale, "Obstacle", group), color);
+        platform.AddComponent<Obstacle>();
+        return platform;
     }
 }

@@ -118,12 +118,12 @@ namespace UnityEngine
                     {
                         bool trigger = mine.isTrigger || theirs.isTrigger;
                         now[(body, theirs.gameObject, trigger)] = (mine, theirs);
-                        if (trigger || !Overlaps(mine, theirs))
+                        Bounds a = mine.bounds, b = theirs.bounds;
+                        Vector3 overlap = Overlap(a, b);
+                        if (trigger || !Positive(overlap))
                         {
                             continue;
                         }
-                        Bounds a = mine.bounds, b = theirs.bounds;
-                        Vector3 overlap = Overlap(a, b);
                         int least = overlap.x < overlap.y ? (overlap.x < overlap.z ? 0 : 2) : (overlap.y < overlap.z ? 1 : 2);
                         Vector3 push = new Vector3();
                         push[least] = a.center[least] < b.center[least] ? -overlap[least] : overlap[least];
@@ -156,23 +156,22 @@ namespace UnityEngine
             return overlap;
         }
 
-        static bool Overlaps(Collider a, Collider b)
-        {
-            Vector3 overlap = Overlap(a.bounds, b.bounds);
-            return overlap.x > 0 && overlap.y > 0 && overlap.z > 0;
-        }
+        static bool Positive(Vector3 overlap) => overlap.x > 0 && overlap.y > 0 && overlap.z > 0;
+        static bool Overlaps(Collider a, Collider b) => Positive(Overlap(a.bounds, b.bounds));
 
         static void Send((GameObject body, GameObject other, bool trigger) pair, (Collider mine, Collider theirs) colliders, string phase)
         {
-            foreach (MonoBehaviour behaviour in pair.body.GetComponents<MonoBehaviour>())
+            Tell(pair.body, pair.other, colliders.theirs, pair.trigger, phase);
+            Tell(pair.other, pair.body, colliders.mine, pair.trigger, phase);
+        }
+
+        // The behaviours of one object of the pair get the other's Collider, or a Collision naming the other.
+        static void Tell(GameObject to, GameObject other, Collider othersCollider, bool trigger, string phase)
+        {
+            foreach (MonoBehaviour behaviour in to.GetComponents<MonoBehaviour>())
             {
-                Engine.Send(behaviour, (pair.trigger ? "OnTrigger" : "OnCollision") + phase,
-                    pair.trigger ? colliders.theirs : new Collision { gameObject = pair.other, collider = colliders.theirs });
-            }
-            foreach (MonoBehaviour behaviour in pair.other.GetComponents<MonoBehaviour>())
-            {
-                Engine.Send(behaviour, (pair.trigger ? "OnTrigger" : "OnCollision") + phase,
-                    pair.trigger ? colliders.mine : new Collision { gameObject = pair.body, collider = colliders.mine });
+                Engine.Send(behaviour, (trigger ? "OnTrigger" : "OnCollision") + phase,
+                    trigger ? othersCollider : new Collision { gameObject = other, collider = othersCollider });
             }
         }
 
