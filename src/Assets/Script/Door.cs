@@ -43,7 +43,7 @@ public class Door : MonoBehaviour
     private void OnTriggerStay(Collider other)
     {
 
-        if (Input.GetKeyDown(KeyCode.UpArrow))
+        if (Input.GetKey(KeyCode.UpArrow))
         {
             openDoor = true;
             Debug.Log("opendoor");
