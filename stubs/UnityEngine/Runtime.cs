@@ -116,5 +116,10 @@ namespace UnityEngine
         {
             isPlaying = true;
         }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
     }
 }

@@ -78,6 +78,7 @@ public class LevelManager : MonoBehaviour
     {
         currentLevel = 0;
         SceneManager.LoadScene("LD-0");
+        StopOtherMusic(0);
         if(!allAudio[0].isPlaying)
         {
             allAudio[0].Play();
@@ -90,6 +91,7 @@ public class LevelManager : MonoBehaviour
         {
             currentLevel = 1;
             SceneManager.LoadScene("LD-1");
+            StopOtherMusic(1);
             if (!allAudio[1].isPlaying)
             {
                 allAudio[1].Play();
@@ -103,9 +105,22 @@ public class LevelManager : MonoBehaviour
         {
             currentLevel = 2;
             SceneManager.LoadScene("LD-2");
+            StopOtherMusic(2);
             if (!allAudio[2].isPlaying)
             {
                 allAudio[2].Play();
+            }
+        }
+    }
+
+    //stops the other levels' tracks so that only one background track plays
+    private static void StopOtherMusic(int level)
+    {
+        for (int i = 0; i < allAudio.Length; i++)
+        {
+            if (i != level)
+            {
+                allAudio[i].Stop();
             }
         }
     }
