@@ -17,14 +17,14 @@ public class CenterBlock : MonoBehaviour
         Vector3 modCorner3 = new Vector3(transform.position.x + corner3.x, 0, transform.position.z + corner3.z);
         Vector3 modCorner4 = new Vector3(transform.position.x + corner4.x, 0, transform.position.z + corner4.z);
 
-        Vector3 modCorner1Scale = new Vector3(modCorner1.x * obstacleDetectionFlexibility, 0,
-            modCorner1.z * obstacleDetectionFlexibility);
-        Vector3 modCorner2Scale = new Vector3(modCorner2.x * obstacleDetectionFlexibility, 0,
-            modCorner2.z * obstacleDetectionFlexibility);
-        Vector3 modCorner3Scale = new Vector3(modCorner3.x * obstacleDetectionFlexibility, 0,
-            modCorner3.z * obstacleDetectionFlexibility);
-        Vector3 modCorner4Scale = new Vector3(modCorner4.x * obstacleDetectionFlexibility, 0,
-            modCorner4.z * obstacleDetectionFlexibility);
+        Vector3 modCorner1Scale = new Vector3(transform.position.x + corner1.x * obstacleDetectionFlexibility, 0,
+            transform.position.z + corner1.z * obstacleDetectionFlexibility);
+        Vector3 modCorner2Scale = new Vector3(transform.position.x + corner2.x * obstacleDetectionFlexibility, 0,
+            transform.position.z + corner2.z * obstacleDetectionFlexibility);
+        Vector3 modCorner3Scale = new Vector3(transform.position.x + corner3.x * obstacleDetectionFlexibility, 0,
+            transform.position.z + corner3.z * obstacleDetectionFlexibility);
+        Vector3 modCorner4Scale = new Vector3(transform.position.x + corner4.x * obstacleDetectionFlexibility, 0,
+            transform.position.z + corner4.z * obstacleDetectionFlexibility);
 
         Vector3 c1To2 = modCorner2Scale - modCorner1Scale;
         Vector3 c2To3 = modCorner3Scale - modCorner2Scale;
