@@ -211,12 +211,16 @@ public class GameTests : System.IDisposable
         LevelManager.LoadLevel2();
         Then("wait 1");
         Assert.Equal("LD-1", Scene);
+        AudioSource[] music = LevelManager.Instance.GetComponents<AudioSource>();
+        Assert.Equal(new[] { false, true, false }, music.Select(track => track.isPlaying));
     }
 
     [Fact]
-    public void UpAtDoor2LoadsTheSecondLevel()
+    public void UpAtADoorLoadsItsLevelEvenPressedOnTheWayIn()
     {
-        Play("click LoadLevel1", "Escape", "click MainMenu", "RightArrow 35", "wait 1", "UpArrow");
+        Play("click LoadLevel1", "Escape", "click MainMenu", "RightArrow 11", "RightArrow+UpArrow 4");
+        Assert.Equal("LD-0", Scene);
+        Then("Escape", "click MainMenu", "RightArrow 35", "wait 1", "UpArrow");
         Assert.Equal("LD-1", Scene);
     }
 
@@ -253,6 +257,17 @@ public class GameTests : System.IDisposable
         Assert.False(ledge[1].enabled || ledge[2].enabled);
         Then("A", "wait 20");
         Assert.True(ledge[1].enabled && ledge[2].enabled);
+
+        Engine.Reset();
+        GameObject tower = new GameObject();
+        tower.transform.position = new Vector3(30, 0, 0);
+        tower.AddComponent<CenterBlock>();
+        GameObject platform = new GameObject { tag = "Obstacle" };
+        platform.transform.position = new Vector3(30, 2, -7);
+        platform.AddComponent<BoxCollider>();
+        platform.AddComponent<Obstacle>();
+        Engine.Frame();
+        Assert.Equal(3, platform.GetComponents<BoxCollider>().Length);
     }
 
     [Fact]
