@@ -45,11 +45,11 @@ public class CenterBlock : MonoBehaviour
 
             if (crossC1.y <= 0 && crossC2.y <= 0 && crossC3.y <= 0 && crossC4.y <= 0)
             {
-                Obstacle ozy = obs[i].GetComponent<Obstacle>();
-                if (ozy)
+                Obstacle obstacle = obs[i].GetComponent<Obstacle>();
+                if (obstacle)
                 {
-                    ozy.SetCorners(modCorner1, modCorner2, modCorner3, modCorner4);
-                    ozy.CreateCollider();
+                    obstacle.SetCorners(modCorner1, modCorner2, modCorner3, modCorner4);
+                    obstacle.CreateCollider();
                 }
             }
         }
