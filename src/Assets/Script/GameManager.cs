@@ -142,7 +142,7 @@ public class GameManager : MonoBehaviour
         {
             previousSide = currentSide++;
 
-            if ((int) currentSide > 3)
+            if (currentSide > FourSide.Left)
             {
                 currentSide = FourSide.Front;
             }
