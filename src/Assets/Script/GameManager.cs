@@ -1,8 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Application = UnityEngine.Application;
-using SceneManager = UnityEngine.SceneManagement.SceneManager;
+using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 
 public class GameManager : MonoBehaviour
