@@ -17,7 +17,7 @@ public class Door : MonoBehaviour
         doorOpeningSound = gameObject.GetComponent<AudioSource>();
     }
 
-    private Color GetKeyColor()
+    private Color GetDoorColor()
     {
         return mainColor;
     }
