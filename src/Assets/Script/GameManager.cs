@@ -422,7 +422,7 @@ public class GameManager : MonoBehaviour
 
     private void OnLevelComplete()
     {
-        //For Locator Machine data
+        //For MetricManager data
         MetricManager.WriteFromArrayPlatformFall(allObstacles, fallCount);
         MetricManager.WriteFromArrayPlatformReach(allObstacles, reachCount);
     }
