@@ -128,7 +128,7 @@ public class GameManager : MonoBehaviour
             
             previousSide = currentSide--;
 
-            if (currentSide < 0)
+            if (currentSide < FourSide.Front)
             {
                 currentSide = FourSide.Left;
             }
