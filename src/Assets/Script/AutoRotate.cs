@@ -13,7 +13,7 @@ public class AutoRotate : MonoBehaviour
     void Start()
     {
         angle = 0f;
-        downwardSpeed = new Vector3(0f, -1f, 0f);
+        downwardSpeed = Vector3.down;
     }
 
     // Update is called once per frame

@@ -73,7 +73,7 @@ public class FollowCam : MonoBehaviour
         leftPosition = new Vector3(-50,camPositionY,7f);
         rightPosition = new Vector3(50,camPositionY,7f);
 
-        downward = new Vector3(0f, -1f, 0f);
+        downward = Vector3.down;
     }
 
     private void Update()
