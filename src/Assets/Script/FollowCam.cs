@@ -55,7 +55,7 @@ public class FollowCam : MonoBehaviour
     private void Start()
     {
         originalPosition = new Vector3(0, camPositionY, -camPositionZ);
-        originalRotation = new Quaternion(transform.localRotation.x, transform.localRotation.y, transform.localRotation.z, transform.localRotation.w);
+        originalRotation = transform.localRotation;
 
         mainCam = Camera.main;
         mainCam.orthographic = true;
