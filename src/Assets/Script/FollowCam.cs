@@ -226,8 +226,7 @@ public class FollowCam : MonoBehaviour
         {
             color = hit.collider.gameObject.GetComponent<Renderer>().material.GetColor("_Color1");
             //For Hue
-            Color RGBColor = new Color(color.r, color.g, color.b);
-            Color.RGBToHSV(RGBColor, out H, out S, out V);
+            Color.RGBToHSV(color, out H, out S, out V);
         }
 
         currentBackgroundColor = color;

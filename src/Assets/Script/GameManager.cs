@@ -304,7 +304,7 @@ public class GameManager : MonoBehaviour
             float satObs;
             float valObs;
             
-            Color.RGBToHSV(new Color(obstacleColor.r,obstacleColor.g,obstacleColor.b), out hueObs, out satObs, out valObs);
+            Color.RGBToHSV(obstacleColor, out hueObs, out satObs, out valObs);
 
             if (hueObs == hue && allObstacles[i].GetComponent<Obstacle>().GetSideToHideColliders() != currentSide)//If obstacles are the same color
             {
