@@ -242,8 +242,8 @@ public class Obstacle : MonoBehaviour
             else
             {
                 float cSize = Mathf.Abs(corner1.x - (platformCenter.x - c.bounds.size.x / 2));
-                float i = (corner1.x + (cSize / 2));
-                c.center = this.gameObject.transform.InverseTransformPoint(new Vector3(i, platformCenter.y, platformCenter.z));
+                float cCenter = (corner1.x + (cSize / 2));
+                c.center = this.gameObject.transform.InverseTransformPoint(new Vector3(cCenter, platformCenter.y, platformCenter.z));
                 c.size = new Vector3(cSize / platformCollider.transform.localScale.x, platformCollider.size.y, 1);
             }
 
@@ -254,8 +254,8 @@ public class Obstacle : MonoBehaviour
             else
             {
                 float dSize = Mathf.Abs(corner2.x - (d.bounds.size.x / 2 + platformCenter.x));
-                float i = corner2.x - (dSize / 2);
-                d.center = this.gameObject.transform.InverseTransformPoint(new Vector3(i, platformCenter.y, platformCenter.z));
+                float dCenter = corner2.x - (dSize / 2);
+                d.center = this.gameObject.transform.InverseTransformPoint(new Vector3(dCenter, platformCenter.y, platformCenter.z));
                 d.size = new Vector3(dSize / platformCollider.transform.localScale.x, platformCollider.size.y, 1);
                 return;
             }
@@ -272,8 +272,8 @@ public class Obstacle : MonoBehaviour
             else
             {
                 float cSize = Mathf.Abs(corner2.z + (c.bounds.size.z / 2 - platformCenter.z));
-                float i = corner2.z + (cSize / 2);
-                c.center = this.gameObject.transform.InverseTransformPoint(new Vector3(platformCenter.x, platformCenter.y, i));
+                float cCenter = corner2.z + (cSize / 2);
+                c.center = this.gameObject.transform.InverseTransformPoint(new Vector3(platformCenter.x, platformCenter.y, cCenter));
                 c.size = new Vector3(1, platformCollider.size.y, cSize / platformCollider.transform.localScale.z);
             }
 
@@ -284,8 +284,8 @@ public class Obstacle : MonoBehaviour
             else
             {
                 float dSize = Mathf.Abs(corner3.z - (d.bounds.size.z / 2 + platformCenter.z));
-                float i = corner3.z - (dSize / 2);
-                d.center = this.gameObject.transform.InverseTransformPoint(new Vector3(platformCenter.x, platformCenter.y, i));
+                float dCenter = corner3.z - (dSize / 2);
+                d.center = this.gameObject.transform.InverseTransformPoint(new Vector3(platformCenter.x, platformCenter.y, dCenter));
                 d.size = new Vector3(1, platformCollider.size.y, dSize / platformCollider.transform.localScale.z);
                 return;
             }
@@ -301,8 +301,8 @@ public class Obstacle : MonoBehaviour
             else
             {
                 float cSize = Mathf.Abs(corner3.x - (c.bounds.size.x / 2 + platformCenter.x));
-                float i = corner3.x - (cSize / 2);
-                c.center = this.gameObject.transform.InverseTransformPoint(new Vector3(i, platformCenter.y, platformCenter.z));
+                float cCenter = corner3.x - (cSize / 2);
+                c.center = this.gameObject.transform.InverseTransformPoint(new Vector3(cCenter, platformCenter.y, platformCenter.z));
                 c.size = new Vector3(cSize / platformCollider.transform.localScale.x, platformCollider.size.y, 1);
             }
 
@@ -313,8 +313,8 @@ public class Obstacle : MonoBehaviour
             else
             {
                 float dSize = Mathf.Abs(corner4.x + (d.bounds.size.x / 2 - platformCenter.x));
-                float i = corner4.x + (dSize / 2);
-                d.center = this.gameObject.transform.InverseTransformPoint(new Vector3(i, platformCenter.y, platformCenter.z));
+                float dCenter = corner4.x + (dSize / 2);
+                d.center = this.gameObject.transform.InverseTransformPoint(new Vector3(dCenter, platformCenter.y, platformCenter.z));
                 d.size = new Vector3(dSize / platformCollider.transform.localScale.x, platformCollider.size.y, 1);
                 return;
             }
@@ -330,8 +330,8 @@ public class Obstacle : MonoBehaviour
             else
             {
                 float cSize = Mathf.Abs(corner1.z + (c.bounds.size.z / 2 - platformCenter.z));
-                float i = corner1.z + (cSize / 2);
-                c.center = this.gameObject.transform.InverseTransformPoint(new Vector3(platformCenter.x, platformCenter.y, i));
+                float cCenter = corner1.z + (cSize / 2);
+                c.center = this.gameObject.transform.InverseTransformPoint(new Vector3(platformCenter.x, platformCenter.y, cCenter));
                 c.size = new Vector3(1, platformCollider.size.y, cSize / platformCollider.transform.localScale.z);
             }
 
@@ -342,8 +342,8 @@ public class Obstacle : MonoBehaviour
             else
             {
                 float dSize = Mathf.Abs(corner4.z - (d.bounds.size.z / 2 + platformCenter.z));
-                float i = corner4.z - (dSize / 2);
-                d.center = this.gameObject.transform.InverseTransformPoint(new Vector3(platformCenter.x, platformCenter.y, i));
+                float dCenter = corner4.z - (dSize / 2);
+                d.center = this.gameObject.transform.InverseTransformPoint(new Vector3(platformCenter.x, platformCenter.y, dCenter));
                 d.size = new Vector3(1, platformCollider.size.y, dSize / platformCollider.transform.localScale.z);
             }
 
